@@ -281,7 +281,7 @@ public class Player : MonoBehaviour
         {
             // A sphere sweep between the two frame positions catches drops a fast jump would
             // otherwise pass through.
-            GameObject[] raycastHits = LOSUtilities.SphereRaycastFromTo(
+            var raycastHits = LOSUtilities.SphereRaycastFromTo(
                 before,
                 after,
                 transform.lossyScale.x * _sphereCollider.radius,

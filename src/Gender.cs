@@ -1,0 +1,7 @@
+/// <summary>
+/// A patient's gender as the platform software stores it.
+/// </summary>
+public enum Gender
+{
+    UNKNOWN,
+}

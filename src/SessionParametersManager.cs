@@ -1,0 +1,7 @@
+namespace SessionParameters
+{
+    public class SessionParametersManager
+    {
+        public ParameterManager ParameterManager = new ParameterManager();
+    }
+}
