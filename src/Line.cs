@@ -76,11 +76,8 @@ public class Line
 	/// <returns>Return True if the line are parallels.</returns>
 	public bool IsParallelTo(Line other)
 	{
-		// Compares component ratios of the unit directions; an axis-aligned line gives a zero
-		// component, so these divisions can yield infinity or NaN.
-		float coefficientA = other.direction.x / this.direction.x;
-		float coefficientB = other.direction.y / this.direction.y;
-		return Mathf.Abs(coefficientA-coefficientB) < Mathf.Epsilon;
+		// The unit directions are parallel when their cross product is zero.
+		return Mathf.Abs(direction.x * other.direction.y - direction.y * other.direction.x) < Mathf.Epsilon;
 	}
 
 	/// <summary>
@@ -98,16 +95,11 @@ public class Line
 		}
 		else
 		{
-			float commonDirectionX = direction.x - other.direction.x;
-			float commonDirectionY = direction.y - other.direction.y;
-			// A zero difference on either axis would divide by zero, so no point is returned.
-			if(commonDirectionX == 0f || commonDirectionY == 0f)
-			{
-				return Intersection2D.None();
-			}
-			float commonStartX = other.start.x - start.x;
-			float commonStartY = other.start.y - start.y;
-			return Intersection2D.Single(new Vector2(commonStartX / commonDirectionX, commonStartY / commonDirectionY));
+			// Solves start + direction * t = other.start + other.direction * s for t; the lines are
+			// not parallel, so the cross product of the directions is not zero.
+			Vector2 startOffset = other.start - start;
+			float t = (startOffset.x * other.direction.y - startOffset.y * other.direction.x) / (direction.x * other.direction.y - direction.y * other.direction.x);
+			return Intersection2D.Single(start + direction * t);
 		}
 	}
 
@@ -122,9 +114,8 @@ public class Line
 		// Direction is normalized, so a is always about 1.
 		float a = (this.direction.x * this.direction.x) + (this.direction.y * this.direction.y);
 		float b = 2 * ((this.start.x * this.direction.x) + (this.start.y * this.direction.y));
-		// c is the negative radius itself, not the radius squared, so only radius 1 gives the unit
-		// circle.
-		float c = -radius;
+		// |start + direction * t|² = radius², so the constant term is |start|² - radius².
+		float c = this.start.sqrMagnitude - radius * radius;
 		float[] solutions = LOSUtilities.SolveEquation(a, b, c);
 		return solutions.Select(solution => this.start + (this.direction * solution)).ToArray();
 	}

@@ -1,0 +1,153 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 7 and 8: get the platform ready, move the bee and play rounds.</summary>
+public class RoundTests : GameTest
+{
+    /// <summary>Plays, shakes the platform and waits until it is ready, the patient back at the centre.</summary>
+    static void StartPlaying()
+    {
+        StartScene();
+        Variables.ObjectiveOrder = ObjectiveOrders.Clockwise;
+        Press("space");
+        Lean(new Vector2(0.6f, 0));
+        Run(0.1f);
+        Lean(Vector2.zero);
+        Run(1.1f);
+    }
+
+    [Fact]
+    public void PlatformGetsReadyAfterTheShakeAndTheBeeFollowsTheLean()
+    {
+        StartScene();
+        var player = Find<Player>();
+        var input = SolviraDevelopment.PlatformPackage.StaticVR.StaticVR_Manager.Input;
+        Run(1);
+        Assert.False(Variables.PlatformsAreReady);
+
+        Lean(new Vector2(0.6f, 0));
+        Run(0.1f);
+        Lean(Vector2.zero);
+        Run(0.5f);
+        Assert.False(Variables.PlatformsAreReady);
+        Run(0.6f);
+        Assert.True(Variables.PlatformsAreReady);
+
+        Lean(new Vector2(0.5f, 0));
+        Run(0.5f);
+        Assert.Equal(0.5f * 3, player.transform.position.x, 3);
+        Assert.Equal(1, Vector3.Dot(player.transform.forward, Vector3.right), 2);
+
+        input.TotalWeight = 0;
+        Run(0.1f);
+        AssertNear(Vector3.zero, player.transform.position);
+    }
+
+    [Fact]
+    public void InstantReadyObserverIsReadyOnItsFirstFrame()
+    {
+        EngineHost.Reset();
+        var go = new GameObject("Observer");
+        go.SetActive(false);
+        var observer = go.AddComponent<PlatformObserver>();
+        EngineHost.SetField(observer, "_debugInstantReady", true);
+        int ready = 0;
+        Field<UnityEngine.Events.UnityEvent>(observer, "_onPlatformReady").AddListener(() => ready++);
+        go.SetActive(true);
+        Run(0.5f);
+        Assert.Equal(1, ready);
+    }
+
+    [Fact]
+    public void TakingADropCarriesPollenToTheHiveAndFillsTheJar()
+    {
+        StartPlaying();
+        var player = Find<Player>();
+        Run(1);
+        var drop = Drops().Single();
+        AssertNear(new Vector3(0, 0.8f * 3, 0), drop.transform.position);
+
+        Lean(new Vector2(0, 0.8f));
+        Run(1.2f);
+        Assert.Equal(1, Variables.DropTaken);
+        Assert.NotNull(player.FollowingPollen);
+        Assert.Equal(player.FollowPoint, player.FollowingPollen.ObjectToFollow);
+        Assert.Equal("1\u00A0/\u00A01", Field<Text>(Find<GUIBehaviour>(), "_dropText").text);
+        Assert.Equal("<sprite index=\"1\">", Field<TMPro.TextMeshProUGUI>(Find<GUIBehaviour>(), "_panelDropTakenText").text);
+        Run(0.9f);
+        Assert.True(drop.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Assert.Equal("Poof", drop.GetComponent<AudioSource>().clip.name);
+        Run(0.2f);
+        Assert.False(drop);
+
+        Lean(Vector2.zero);
+        Run(2);
+        Assert.Null(player.FollowingPollen);
+        Assert.Contains("Receive", GameObject.Find("Hive").GetComponent<Animator>().Triggers);
+        Assert.Equal(0.1f, GameObject.Find("Honey Jar").GetComponent<Honey>().Percentage, 3);
+        Run(1.1f);
+        Assert.Single(Drops());
+    }
+
+    [Fact]
+    public void MissedDropCountsAndTheNextComesBackAtTheCentre()
+    {
+        StartPlaying();
+        Variables.DisappearanceDelay = 2;
+        Run(1);
+        var drop = Drops().Single();
+        Run(2.1f);
+        Assert.Equal(1, Variables.DropMissed);
+        Assert.True(drop.GetComponent<Drop>().IsDisappearing);
+        Run(4);
+        Assert.False(drop);
+        Assert.Empty(Drops());
+
+        Lean(new Vector2(0.3f, 0));
+        Run(0.2f);
+        Lean(Vector2.zero);
+        Assert.True(WaitForDrop(3.1f));
+    }
+
+    [Fact]
+    public void FreeModeDeliversPollenToTheJarAndSpawnsWithoutReturning()
+    {
+        StartPlaying();
+        Find<GUIBehaviour>().OnReturnToCenterModeToggled(false);
+        Assert.False(GameObject.Find("Hive"));
+        Variables.DisappearanceDelay = 2;
+        Run(1);
+        Lean(new Vector2(0, 0.8f));
+        Run(1.2f);
+        Assert.Equal(1, Variables.DropTaken);
+        Assert.Null(Find<Player>().FollowingPollen);
+        var next = WaitForDrop(3.1f);
+
+        Run(2.1f);
+        Assert.Equal(1, Variables.DropMissed);
+        Assert.True(next.GetComponent<Drop>().IsDisappearing);
+        Assert.True(WaitForDrop(3.1f));
+    }
+
+    [Fact]
+    public void ZeroHoldTakesADropThePlayerJumpsOver()
+    {
+        StartPlaying();
+        Variables.HoldDuration = 0;
+        Run(1);
+        Lean(new Vector2(0, 1.6f));
+        Run(0.1f);
+        Assert.Equal(1, Variables.DropTaken);
+    }
+
+    [Fact]
+    public void ObjectiveSizeRescalesLiveDrops()
+    {
+        StartPlaying();
+        Run(1);
+        Field<SolviraDevelopment.Parameters.SliderBlock>(Find<GUIBehaviour>(), "_objectiveSizeSlider").SetValue(150);
+        AssertNear(new Vector3(1.5f, 1, 1.5f), Drops().Single().transform.localScale);
+    }
+}
