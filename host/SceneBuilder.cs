@@ -51,9 +51,10 @@ public static class SceneBuilder
         return slider;
     }
 
-    static T NewSliderBlock<T>(string name, Transform parent, float min, float max, UnityAction<float> onChanged) where T : SliderBlock
+    static T NewSliderBlock<T>(string name, Transform parent, float min, float max, UnityAction<float> onChanged, float value = 0) where T : SliderBlock
     {
         var slider = NewSlider(name, parent, min, max, onChanged);
+        slider.value = value;
         var block = slider.gameObject.AddComponent<T>();
         Set(block, ("_slider", slider));
         return block;
@@ -235,9 +236,9 @@ public static class SceneBuilder
         var moduleValuesImporter = Add<ModuleValuesImporter>("Module Values Importer", p);
         moduleValuesImporter.gameObject.SetActive(false);
         Set(gui, ("_variablesUpdater", updater), ("_returnToCenterModeToggle", returnToCenter), ("_losStepsToggle", losSteps),
-            ("_holdDurationSlider", NewSliderBlock<SliderBlock>("Hold Duration", p, 0, 5, gui.OnHoldDurationSliderValueChanged)),
-            ("_disappearanceDelaySlider", NewSliderBlock<SliderBlock>("Disappearance Delay", p, 1, 30, gui.OnDisappearanceDelaySliderValueChanged)),
-            ("_objectiveSizeSlider", NewSliderBlock<SliderBlock>("Objective Size", p, 50, 200, gui.OnObjectiveSizeSliderValueChanged)),
+            ("_holdDurationSlider", NewSliderBlock<SliderBlock>("Hold Duration", p, 0, 5, gui.OnHoldDurationSliderValueChanged, Variables.HoldDuration)),
+            ("_disappearanceDelaySlider", NewSliderBlock<SliderBlock>("Disappearance Delay", p, 1, 30, gui.OnDisappearanceDelaySliderValueChanged, Variables.DisappearanceDelay)),
+            ("_objectiveSizeSlider", NewSliderBlock<SliderBlock>("Objective Size", p, 50, 200, gui.OnObjectiveSizeSliderValueChanged, Variables.ObjectiveSize)),
             ("_objectiveOrderDropdown", objectiveOrder), ("_flexibleSupport", flexibleSupport),
             ("_presetsToggle", presetNames.Select(name => UI<Toggle>(name + " Preset", p)).ToList()),
             ("_gpPresetsDropdown", NewDropdown("GP Presets", p, presetNames)),

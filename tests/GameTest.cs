@@ -73,6 +73,29 @@ public abstract class GameTest
         Xunit.Assert.True((expected - actual).magnitude <= tolerance, $"expected {expected}, got {actual}");
     }
 
+    /// <summary>Leans along straight legs through the given points, each leg taking the given time.</summary>
+    protected static void LeanAlong(float legSeconds, params Vector2[] points)
+    {
+        for (int leg = 1; leg < points.Length; leg++)
+            for (float t = Frame; t <= legSeconds + 1e-4f; t += Frame)
+            {
+                Lean(Vector2.Lerp(points[leg - 1], points[leg], t / legSeconds));
+                EngineHost.Step(Frame);
+            }
+    }
+
+    /// <summary>Plays the scene in clockwise order (the first drop in front), the platform shaken and ready.</summary>
+    protected static void StartPlaying()
+    {
+        StartScene();
+        Variables.ObjectiveOrder = ObjectiveOrders.Clockwise;
+        Press("space");
+        Lean(new Vector2(0.6f, 0));
+        Run(0.1f);
+        Lean(Vector2.zero);
+        Run(1.1f);
+    }
+
     protected static IEnumerable<GameObject> Drops() => GameObject.FindGameObjectsWithTag("Drop");
 
     protected static bool Logged(string level, string part) => Debug.Messages.Any(m => m.StartsWith(level) && m.Contains(part));

@@ -6,18 +6,6 @@ using Xunit;
 /// <summary>Jobs 7 and 8: get the platform ready, move the bee and play rounds.</summary>
 public class RoundTests : GameTest
 {
-    /// <summary>Plays, shakes the platform and waits until it is ready, the patient back at the centre.</summary>
-    static void StartPlaying()
-    {
-        StartScene();
-        Variables.ObjectiveOrder = ObjectiveOrders.Clockwise;
-        Press("space");
-        Lean(new Vector2(0.6f, 0));
-        Run(0.1f);
-        Lean(Vector2.zero);
-        Run(1.1f);
-    }
-
     [Fact]
     public void PlatformGetsReadyAfterTheShakeAndTheBeeFollowsTheLean()
     {
