@@ -1,0 +1,186 @@
+using System.Linq;
+using SolviraDevelopment.Parameters;
+using SolviraDevelopment.PlatformPackage.MotionVR;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 2 to 5 and 18: the practitioner's panel, the display and the level's initialisation.</summary>
+public class PanelTests : GameTest
+{
+    static GUIBehaviour Gui => Find<GUIBehaviour>();
+    static T Widget<T>(string field) => Field<T>(Gui, field);
+
+    [Fact]
+    public void SessionSettingsFollowTheirRules()
+    {
+        StartScene();
+        var disappearance = Widget<SliderBlock>("_disappearanceDelaySlider");
+        disappearance.SetValue(2);
+        Widget<SliderBlock>("_holdDurationSlider").SetValue(3);
+        Assert.Equal(3, Variables.HoldDuration);
+        Assert.Equal(3.6f, disappearance.GetMinValue(), 4);
+        Assert.Equal(3.6f, Variables.DisappearanceDelay, 4);
+
+        var losSteps = Widget<Toggle>("_losStepsToggle");
+        losSteps.isOn = false;
+        Widget<Dropdown>("_objectiveOrderDropdown").value = (int)ObjectiveOrders.AntiClockwise;
+        Assert.Equal(ObjectiveOrders.AntiClockwise, Variables.ObjectiveOrder);
+        Assert.True(Variables.LOSSteps);
+        Assert.False(losSteps.interactable);
+        Widget<Dropdown>("_objectiveOrderDropdown").value = (int)ObjectiveOrders.Random;
+        Assert.True(losSteps.interactable);
+        Assert.False(Variables.LOSSteps);
+
+        Widget<Toggle>("_flexibleSupport").isOn = true;
+        Assert.True(MotionVR_Manager.instance.FlexibleMode.isFlexibleModeEnable);
+    }
+
+    [Fact]
+    public void PatientHeightEnablesTheStartButtonAndCalibrateMeasuresIt()
+    {
+        StartScene();
+        var field = Widget<InputField>("_patientHeightField");
+        var start = Widget<Button>("_startButton");
+        field.text = "175";
+        Assert.True(start.interactable);
+        Assert.Equal(175, Variables.PatientHeight);
+        Assert.Equal(UIConstants.InputField.Color.Normal, field.targetGraphic.color);
+        field.text = "abc";
+        Assert.False(start.interactable);
+        Assert.Equal(UIConstants.InputField.Color.Erroneous, field.targetGraphic.color);
+        field.text = "175";
+        field.text = "300";
+        Assert.False(start.interactable);
+
+        Gui.Calibrate();
+        Assert.Equal("171", field.text);
+    }
+
+    [Fact]
+    public void SessionDurationQuitsOnceThatMuchUnpausedTimeIsPlayed()
+    {
+        StartScene();
+        Gui.sessionDurationSlider.value = 2;
+        Press("space");
+        Run(1);
+        Press("space");
+        Run(2);
+        Assert.False(EngineHost.QuitRequested);
+        Press("space");
+        Run(1.1f);
+        Assert.True(EngineHost.QuitRequested);
+    }
+
+    [Fact]
+    public void CapabilitySetsTheEffortMaximumAndTheSpawnerLines()
+    {
+        StartScene();
+        var front = Widget<SliderBlock>("_frontSlider");
+        var frontEffort = Widget<SliderBlock>("_frontEffortSlider");
+        front.SetValue(6);
+        Assert.Equal(6, Variables.PatientCapability[90]);
+        Assert.Equal(33, frontEffort.GetMaxValue());
+        var lines = Field<LineRenderer>(Find<Spawner>(), "_maxReachableLines");
+        AssertNear(new Vector3(0, 6f / 8 * 3, 0), lines.GetPosition(90));
+        var handleArea = Field<UIHandle>(Find<EffortSetter>(), "_handleFront").Area;
+        Assert.Equal(0.5f + 0.5f * 1, handleArea.anchorMax.y, 4);
+
+        front.SetValue(0);
+        Assert.Equal(0, frontEffort.GetValue());
+        Assert.False(frontEffort.GetComponent<UIEnabler>().Interactable);
+        AssertNear(Vector3.zero, lines.GetPosition(90));
+    }
+
+    [Fact]
+    public void EffortSlidersGlobalEffortAndPresets()
+    {
+        StartScene();
+        Widget<SliderBlock>("_frontSlider").SetValue(4);
+        var front = Widget<SliderBlock>("_frontEffortSlider");
+        var back = Widget<SliderBlock>("_backEffortSlider");
+        front.SetValue(20);
+        Assert.Equal(1.2f, Variables.PatientEffort[90], 4);
+        Assert.Equal("20%", Widget<Text>("_frontEffortText").text);
+        var fills = (OffsetSliderBlock)front;
+        Assert.True(fills.rightFill.gameObject.activeSelf);
+        Assert.False(fills.leftFill.gameObject.activeSelf);
+        Assert.Equal(0.6f, fills.rightFill.anchorMax.x, 4);
+
+        back.SetValue(-30);
+        var presets = Widget<System.Collections.Generic.List<Toggle>>("_presetsToggle");
+        presets[1].isOn = true;
+        Assert.Equal(-100, back.GetValue());
+        Assert.False(back.GetComponent<UIEnabler>().Interactable);
+        Assert.Equal(1, Variables.PresetIndex);
+
+        Widget<SliderBlock>("_globalEffortSlider").SetValue(50);
+        Assert.Equal(1.5f, Variables.PatientGlobalEffort, 4);
+        Assert.Equal(50, front.GetValue());
+        Assert.Equal(-100, back.GetValue());
+
+        presets[0].isOn = false;
+        presets[0].isOn = true;
+        Assert.Equal(-30, back.GetValue());
+        Assert.True(back.GetComponent<UIEnabler>().Interactable);
+    }
+
+    [Fact]
+    public void EffortSetterHandlesAndFieldsSetTheEffortAndWarnWhenNothingIsPossible()
+    {
+        StartScene();
+        var setter = Find<EffortSetter>();
+        setter.OnGPFrontEffortValueChanged("-40");
+        Assert.Equal(0.6f, Variables.PatientEffort[90], 4);
+        Assert.Equal("-40%", Field<Text>(setter, "_effortTextFront").text);
+        Assert.Equal(-0.4f, Field<UIHandle>(setter, "_handleFront").ValueY, 4);
+        Assert.Equal("-40", Field<InputField>(setter, "_inputFieldFront").text);
+
+        var warning = Field<GameObject>(setter, "_warning");
+        foreach (var direction in new[] { "Front", "Right", "Back", "Left" })
+            Field<InputField>(setter, "_inputField" + direction).onEndEdit.Invoke("-100");
+        Assert.True(warning.activeSelf);
+        setter.OnGPRightEffortValueChanged("0");
+        Assert.False(warning.activeSelf);
+    }
+
+    [Fact]
+    public void SecondScreenChoiceIsSavedAndAppliedAtTheNextStart()
+    {
+        StartScene();
+        Find<SwitchBox>().ToggleValue();
+        Run(0.2f);
+        Assert.True(Settings.GetBool("enableSecondScreenDisplay"));
+        AssertNear(new Vector3(0.5f, 0), Find<SwitchBox>().cursor.anchorMin);
+
+        EngineHost.Reset();
+        EngineHost.SetDisplays(2);
+        SceneBuilder.Build();
+        Run(0.1f);
+        var secondCamera = GameObject.Find("Second Screen Camera");
+        Assert.True(Display.displays[1].active);
+        Assert.False(UnityEngine.XR.XRSettings.enabled);
+        Assert.Equal("Main Camera", secondCamera.transform.parent.name);
+
+        Find<SwitchBox>().ToggleValue();
+        Find<SwitchBox>().ToggleValue();
+        Assert.False(Settings.GetBool("enableSecondScreenDisplay"));
+        StartScene();
+        Assert.False(GameObject.Find("Second Screen Camera"));
+    }
+
+    [Fact]
+    public void LevelInitialiserSetsTheLevelsVariablesAndTellsTheUpdater()
+    {
+        Variables.VRMode = false; Variables.DistanceFromCenter = 1; Variables.Menu = true;
+        StartScene();
+        Assert.True(Variables.VRMode);
+        Assert.Equal(3, Variables.DistanceFromCenter);
+        Assert.False(Variables.Menu);
+
+        int heard = 0;
+        Find<VariablesUpdater>().OnReturnToCenterModeChanged.AddListener(on => heard++);
+        Find<LevelInitialiaser>().SendMessage("OnValidate");
+        Assert.Equal(1, heard);
+    }
+}
