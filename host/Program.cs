@@ -10,6 +10,8 @@ public static class Program
     {
         EngineHost.Reset();
         SceneBuilder.Build();
+        // Nothing is drawn: the console tells when the session plays or pauses.
+        Object.FindObjectOfType<VariablesUpdater>().OnGamePausedChanged.AddListener(paused => Debug.Log(paused ? "Session paused" : "Session playing"));
         EngineHost.RunRealTime();
     }
 }
