@@ -10,8 +10,10 @@ public abstract class GameTest
 {
     protected const float Frame = 1f / 60;
 
+    /// <summary>Resets the engine (so that no scene hears the Variables) and the Variables.</summary>
     protected static void ResetVariables()
     {
+        EngineHost.Reset();
         foreach (int degree in new[] { 0, 90, 180, 270 })
         {
             Variables.PatientCapability[degree] = Variables.TheoryMaxCapability[degree];
@@ -27,7 +29,6 @@ public abstract class GameTest
     /// <summary>Resets the engine and the Variables, builds the game scene and runs its first frames.</summary>
     protected static void StartScene(float seconds = 0.1f)
     {
-        EngineHost.Reset();
         ResetVariables();
         SceneBuilder.Build();
         EngineHost.Run(seconds, Frame);
