@@ -120,6 +120,27 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void JarEmptiesAtTheGoalAndTheNextJarAppearsAndFills()
+    {
+        StartScene();
+        var updater = Find<VariablesUpdater>();
+        var jar = GameObject.Find("Honey Jar").GetComponent<Honey>();
+        updater.DropTaken = Variables.PickupNumberGoal - 1;
+        Run(2.1f);
+        Assert.Equal(0.9f, jar.Percentage, 3);
+        Assert.False(GameObject.Find("Extra Jar 1"));
+
+        updater.DropTaken = Variables.PickupNumberGoal;
+        Run(0.45f);
+        Assert.InRange(jar.Percentage, 0.99f, 1);
+        Assert.True(GameObject.Find("Extra Jar 1"));
+        Run(2.7f);
+        Assert.Equal(0, jar.Percentage, 2);
+        Assert.Equal(1, GameObject.Find("Extra Jar 1").GetComponent<Honey>().Percentage, 2);
+        Assert.False(GameObject.Find("Extra Jar 2"));
+    }
+
+    [Fact]
     public void ZeroHoldTakesADropThePlayerJumpsOver()
     {
         StartPlaying();

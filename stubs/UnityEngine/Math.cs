@@ -275,9 +275,9 @@ namespace UnityEngine
         /// <summary>Reseeds the generator (the host's reset).</summary>
         public static void InitState(int seed) { _random = new System.Random(seed); }
         /// <summary>A float in [min, max], both included.</summary>
-        public static float Range(float min, float max) => min + (float)(_random.NextDouble() * (max - min));
+        public static float Range(float min, float max) => min + (float)(_random.Next(int.MaxValue) / (double)(int.MaxValue - 1) * (max - min));
         /// <summary>An int in [min, max), max excluded (min when they are equal).</summary>
         public static int Range(int min, int max) => max <= min ? min : _random.Next(min, max);
-        public static float value => (float)_random.NextDouble();
+        public static float value => Range(0f, 1f);
     }
 }
