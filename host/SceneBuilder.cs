@@ -105,8 +105,9 @@ public static class SceneBuilder
         Set(gameManager, ("_variablesUpdater", updater));
         Set(systems.AddComponent<LevelInitialiaser>(), ("_VRLevel", true), ("_menu", false), ("_distanceFromCenter", 3f));
         var inputCallbacks = systems.AddComponent<InputCallbacks>();
-        systems.AddComponent<KeyboardListener>().KeyMappings.Add(new KeyboardListener.KeyMapping { key = KeyCode.Space, Event = new UnityEvent() });
-        systems.GetComponent<KeyboardListener>().KeyMappings[0].Event.AddListener(inputCallbacks.OnPlayPauseInput);
+        var spaceKey = new KeyboardListener.KeyMapping { key = KeyCode.Space, Event = new UnityEvent() };
+        spaceKey.Event.AddListener(inputCallbacks.OnPlayPauseInput);
+        systems.AddComponent<KeyboardListener>().KeyMappings.Add(spaceKey);
         var menuButton = new XboxOneGamepadListener.ButtonMapping { Button = XboxOneGamepadListener.Button.Menu, Event = new UnityEvent() };
         menuButton.Event.AddListener(inputCallbacks.OnPlayPauseInput);
         systems.AddComponent<XboxOneGamepadListener>().ButtonMappings.Add(menuButton);

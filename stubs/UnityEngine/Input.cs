@@ -71,7 +71,6 @@ namespace UnityEngine
     public class SphereCollider : Collider
     {
         public float radius = 0.5f;
-        public bool isTrigger = true;
         internal override float WorldRadius
         {
             get { var s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public float this[int i] { get => i == 0 ? x : y; set { if (i == 0) x = value; else y = value; } }
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static float SqrMagnitude(Vector2 a) => a.sqrMagnitude;
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         /// <summary>Angle in degrees from a to b, counter-clockwise positive, in [-180, 180].</summary>
@@ -55,7 +54,6 @@ namespace UnityEngine
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static float Angle(Vector3 from, Vector3 to)
@@ -271,9 +269,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random _random = new System.Random();
-        /// <summary>Reseeds the generator (the host's reset).</summary>
-        public static void InitState(int seed) { _random = new System.Random(seed); }
+        static readonly System.Random _random = new System.Random();
         /// <summary>A float in [min, max], both included.</summary>
         public static float Range(float min, float max) => min + (float)(_random.Next(int.MaxValue) / (double)(int.MaxValue - 1) * (max - min));
         /// <summary>An int in [min, max), max excluded (min when they are equal).</summary>

@@ -66,21 +66,16 @@ namespace UnityEngine
         public static void ForceUpdateCanvases() { }
     }
 
-    public enum TextureWrapMode { Repeat, Clamp }
-
     public class Texture2D : Object
     {
         readonly Color[] _pixels;
         public int width { get; }
         public int height { get; }
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
         public Texture2D(int width, int height) { this.width = width; this.height = height; _pixels = new Color[width * height]; }
-        int Index(int x, int y) => wrapMode == TextureWrapMode.Repeat
-            ? ((y % height + height) % height) * width + (x % width + width) % width
-            : Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1);
+        /// <summary>Coordinates wrap around (repeat wrapping).</summary>
+        int Index(int x, int y) => ((y % height + height) % height) * width + (x % width + width) % width;
         public Color GetPixel(int x, int y) => _pixels[Index(x, y)];
         public void SetPixel(int x, int y, Color color) => _pixels[Index(x, y)] = color;
-        public void Apply() { }
     }
 
     /// <summary>Reads a file: URL at once; texture decodes a PNG or JPEG with System.Drawing.</summary>
@@ -88,7 +83,6 @@ namespace UnityEngine
     {
         readonly byte[] _bytes;
         public WWW(string url) { _bytes = System.IO.File.ReadAllBytes(new Uri(url).LocalPath); }
-        public bool isDone => true;
         public string text => System.Text.Encoding.UTF8.GetString(_bytes);
         public Texture2D texture
         {

@@ -78,7 +78,6 @@ namespace UnityEngine
     {
         internal static T Instantiate<T>(T original, Vector3? position, Quaternion? rotation, Transform parent) where T : Object
         {
-            if (original is ScriptableObject) return (T)(object)Activator.CreateInstance(original.GetType());
             var source = original is Component c ? c.gameObject : (GameObject)(object)original;
             var map = new Dictionary<object, object>();
             var root = CopyHierarchy(source, map);
