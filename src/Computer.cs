@@ -20,7 +20,6 @@ namespace LOS
         private readonly List<Record> _records;
         private readonly float _goalSpawnTime;
         private readonly Vector2 _goalPosition;
-        private readonly int _patientHeight;
 
         /// <summary>
         /// The measures, filled by SetReactionTime.
@@ -32,7 +31,6 @@ namespace LOS
             _records = records.Where(record => record.time >= goalSpawnTime).ToList();
             _goalSpawnTime = goalSpawnTime;
             _goalPosition = goalPosition;
-            _patientHeight = patientHeight;
         }
 
         private float SpeedTowardGoal(int index)

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace DigitalRuby.Tween
 {
-    public enum TweenState { Running, Paused, Stopped }
+    public enum TweenState { Running, Stopped }
 
     public enum TweenStopBehavior { DoNotModify, Complete }
 

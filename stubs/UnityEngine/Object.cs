@@ -20,7 +20,6 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
         public override int GetHashCode() => base.GetHashCode();
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Instantiate(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Cloner.Instantiate(original, position, rotation, parent);
 
@@ -43,7 +42,6 @@ namespace UnityEngine
         public Transform transform { get; internal set; }
         public string tag { get; set; } = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -122,7 +120,6 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);

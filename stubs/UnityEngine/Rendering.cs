@@ -29,7 +29,7 @@ namespace UnityEngine
         public bool enabled = true;
         Material[] _materials = { new Material() };
         public Material material { get => _materials[0]; set => _materials[0] = value; }
-        public Material[] materials { get => _materials; set => _materials = value; }
+        public Material[] materials => _materials;
     }
 
     public class MeshRenderer : Renderer { }
@@ -108,8 +108,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 
     public class ParticleSystem : Component
@@ -135,16 +134,14 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-    /// <summary>Keeps triggers and bools; a trigger given a state (AddTriggerState, the host's) enters it after its delay.</summary>
+    /// <summary>Keeps triggers; a trigger given a state (AddTriggerState, the host's) enters it after its delay.</summary>
     public class Animator : Behaviour
     {
-        Dictionary<string, bool> _bools = new Dictionary<string, bool>();
         Dictionary<string, (float delay, StateMachineBehaviour[] behaviours)> _states = new Dictionary<string, (float, StateMachineBehaviour[])>();
         public List<string> Triggers = new List<string>();
 
         public void AddTriggerState(string trigger, float delay, params StateMachineBehaviour[] behaviours) => _states[trigger] = (delay, behaviours);
-        public void SetBool(string name, bool value) => _bools[name] = value;
-        public bool GetBool(string name) => _bools.TryGetValue(name, out var value) && value;
+        public void SetBool(string name, bool value) { }
         public void SetTrigger(string name)
         {
             Triggers = Triggers.Append(name).ToList();

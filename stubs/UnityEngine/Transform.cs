@@ -15,7 +15,7 @@ namespace UnityEngine
         public bool hasChanged { get; set; } = true;
         void Changed() { hasChanged = true; foreach (var child in _children) child.Changed(); }
 
-        public Transform parent { get => _parent; set => SetParent(value, true); }
+        public Transform parent => _parent;
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
 

@@ -26,7 +26,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color _color = Color.white;
         public virtual Color color { get => _color; set => _color = value; }
-        public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public class Text : Graphic
