@@ -200,6 +200,10 @@ public static class SceneBuilder
         var objectiveOrder = NewDropdown("Objective Order", p, "Random", "Clockwise", "AntiClockwise");
         objectiveOrder.onValueChanged.AddListener(gui.OnObjectiveOrderDropdownValueChanged);
         var presetNames = new[] { "Centre", "Front", "FrontRight", "Right", "RightBack", "Back", "BackLeft", "Left", "LeftFront" };
+        var presets = presetNames.Select(name => UI<Toggle>(name + " Preset", p)).ToList();
+        // Grouped: one preset turning on turns the others off.
+        foreach (var preset in presets)
+            preset.onValueChanged.AddListener(on => { foreach (var other in presets) if (on && other != preset) other.isOn = false; });
         var capabilities = new Dictionary<string, SliderBlock>
         {
             ["Front"] = NewSliderBlock<SliderBlock>("Front Capability", p, 0, Variables.TheoryMaxCapability[90], gui.OnFrontSliderValueChanged),
@@ -237,11 +241,11 @@ public static class SceneBuilder
         var moduleValuesImporter = Add<ModuleValuesImporter>("Module Values Importer", p);
         moduleValuesImporter.gameObject.SetActive(false);
         Set(gui, ("_variablesUpdater", updater), ("_returnToCenterModeToggle", returnToCenter), ("_losStepsToggle", losSteps),
-            ("_holdDurationSlider", NewSliderBlock<SliderBlock>("Hold Duration", p, 0, 5, gui.OnHoldDurationSliderValueChanged, Variables.HoldDuration)),
+            ("_holdDurationSlider", NewSliderBlock<SliderBlock>("Hold Duration", p, 0, 5, gui.OnHoldDurationSliderValueChanged)),
             ("_disappearanceDelaySlider", NewSliderBlock<SliderBlock>("Disappearance Delay", p, 1, 30, gui.OnDisappearanceDelaySliderValueChanged, Variables.DisappearanceDelay)),
             ("_objectiveSizeSlider", NewSliderBlock<SliderBlock>("Objective Size", p, 50, 200, gui.OnObjectiveSizeSliderValueChanged, Variables.ObjectiveSize)),
             ("_objectiveOrderDropdown", objectiveOrder), ("_flexibleSupport", flexibleSupport),
-            ("_presetsToggle", presetNames.Select(name => UI<Toggle>(name + " Preset", p)).ToList()),
+            ("_presetsToggle", presets),
             ("_gpPresetsDropdown", NewDropdown("GP Presets", p, presetNames)),
             ("_globalEffortSlider", NewSliderBlock<SliderBlock>("Global Effort", p, -100, 100, gui.OnGlobalEffortSliderValueChanged)),
             ("_patientHeightField", heightField), ("_startButton", startButton),
@@ -258,35 +262,10 @@ public static class SceneBuilder
         var workLinesUI = UI<UILineRenderer>("Work Lines", p);
         UI<LogoIdleAnimation>("Logo", p);
 
-        // Effort setter
-        var effortSetter = UI<EffortSetter>("Effort Setter", p);
-        Set(effortSetter, ("_variablesUpdater", updater), ("_warning", Node("No Possible Session Warning", effortSetter.transform)));
-        var gpHandlers = new Dictionary<string, UnityAction<string>>
-        {
-            ["Front"] = effortSetter.OnGPFrontEffortValueChanged, ["Right"] = effortSetter.OnGPRightEffortValueChanged,
-            ["Back"] = effortSetter.OnGPBackEffortValueChanged, ["Left"] = effortSetter.OnGPLeftEffortValueChanged,
-        };
-        var handleHandlers = new Dictionary<string, UnityAction<float>>
-        {
-            ["Front"] = effortSetter.OnFrontHandleValueChanged, ["Right"] = effortSetter.OnRightHandleValueChanged,
-            ["Back"] = effortSetter.OnBackHandleValueChanged, ["Left"] = effortSetter.OnLeftHandleValueChanged,
-        };
-        foreach (var direction in gpHandlers.Keys)
-        {
-            var area = (RectTransform)Node(direction + " Area", effortSetter.transform, typeof(RectTransform)).transform;
-            area.sizeDelta = new Vector2(200, 200);
-            var handle = UI<UIHandle>(direction + " Handle", area);
-            Set(handle, ("_area", area), ("_inside", UI<Image>("Inside", handle.transform)), ("_outline", UI<Image>("Outline", handle.transform)),
-                ("_bottomLeft", new Vector2(-1, -1)), ("_topRight", new Vector2(1, 1)));
-            (direction == "Front" || direction == "Back" ? handle.ValueYChanged : handle.ValueXChanged).AddListener(handleHandlers[direction]);
-            var field = UI<InputField>(direction + " Effort Field", effortSetter.transform);
-            field.onEndEdit.AddListener(gpHandlers[direction]);
-            Set(effortSetter, ($"_effortText{direction}", UI<Text>(direction + " Effort Text", effortSetter.transform)), ($"_handle{direction}", handle), ($"_inputField{direction}", field));
-        }
-
         var switchBox = UI<SwitchBox>("Switch Box", p);
         switchBox.cursor = (RectTransform)Node("Cursor", switchBox.transform, typeof(RectTransform)).transform;
         switchBox.gpv2ScreenMode = UI<Toggle>("GPv2 Screen Mode", p);
+        switchBox.gameObject.AddComponent<Button>().onClick.AddListener(switchBox.ToggleValue);
 
         // LOS importer
         var losImporter = Add<LOSImporter>("LOS Importer", p);
@@ -322,7 +301,6 @@ public static class SceneBuilder
         updater.OnObjectiveSizeChanged.AddListener(spawner.ObjectiveSizeChanged);
         updater.OnPatientCapabilityChanged.AddListener(capability => spawner.PatientCapabilityChanged());
         updater.OnPatientCapabilityChanged.AddListener(capability => spawner.PatientWorkChanged());
-        foreach (int degree in new[] { 0, 90, 180, 270 }) updater.OnPatientCapabilityChanged.AddListener(capability => effortSetter.UpdateRange(degree));
         updater.OnPatientEffortChanged.AddListener(effort => spawner.PatientWorkChanged());
         updater.OnGamePausedChanged.AddListener(spawner.GamePausedChanged);
         updater.OnDropTakenChanged.AddListener(honeyManager.OnDropTakenChanged);

@@ -2,6 +2,7 @@ using System.Linq;
 using SolviraDevelopment.Parameters;
 using SolviraDevelopment.PlatformPackage.MotionVR;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -16,6 +17,8 @@ public class PanelTests : GameTest
     {
         StartScene();
         var disappearance = Widget<SliderBlock>("_disappearanceDelaySlider");
+        Assert.Equal(1.6f, disappearance.GetMinValue(), 4);
+        Assert.Equal(10, disappearance.GetValue());
         disappearance.SetValue(2);
         Widget<SliderBlock>("_holdDurationSlider").SetValue(3);
         Assert.Equal(3, Variables.HoldDuration);
@@ -83,13 +86,23 @@ public class PanelTests : GameTest
         Assert.Equal(33, frontEffort.GetMaxValue());
         var lines = Field<LineRenderer>(Find<Spawner>(), "_maxReachableLines");
         AssertNear(new Vector3(0, 6f / 8 * 3, 0), lines.GetPosition(90));
-        var handleArea = Field<UIHandle>(Find<EffortSetter>(), "_handleFront").Area;
-        Assert.Equal(0.5f + 0.5f * 1, handleArea.anchorMax.y, 4);
+        AssertEffortsAreWhatTheSlidersShow();
 
         front.SetValue(0);
         Assert.Equal(0, frontEffort.GetValue());
         Assert.False(frontEffort.GetComponent<UIEnabler>().Interactable);
         AssertNear(Vector3.zero, lines.GetPosition(90));
+        var left = Widget<SliderBlock>("_leftSlider");
+        left.SetValue(0);
+        left.SetValue(6);
+        Assert.Equal(1, Variables.PatientEffort[180]);
+        AssertEffortsAreWhatTheSlidersShow();
+    }
+
+    static void AssertEffortsAreWhatTheSlidersShow()
+    {
+        foreach (var (direction, degree) in new[] { ("front", 90), ("right", 0), ("back", 270), ("left", 180) })
+            Assert.Equal((Widget<SliderBlock>($"_{direction}EffortSlider").GetValue() + 100) / 100, Variables.PatientEffort[degree], 4);
     }
 
     [Fact]
@@ -119,28 +132,71 @@ public class PanelTests : GameTest
         Assert.Equal(50, front.GetValue());
         Assert.Equal(-100, back.GetValue());
 
-        presets[0].isOn = false;
+        Assert.False(presets[0].isOn);
         presets[0].isOn = true;
         Assert.Equal(-30, back.GetValue());
         Assert.True(back.GetComponent<UIEnabler>().Interactable);
     }
 
-    [Fact]
-    public void EffortSetterHandlesAndFieldsSetTheEffortAndWarnWhenNothingIsPossible()
+    /// <summary>
+    /// Places EffortSetter as the menu scene ("ChooseGP", build index 0) does: a handle in its area
+    /// per direction, the left and back ones with reversed bounds, a field and a text each.
+    /// </summary>
+    static EffortSetter PlaceEffortSetter(VariablesUpdater updater)
     {
-        StartScene();
-        var setter = Find<EffortSetter>();
-        setter.OnGPFrontEffortValueChanged("-40");
+        var setter = new GameObject("Effort Setter", typeof(RectTransform)).AddComponent<EffortSetter>();
+        var warning = new GameObject("No Possible Session Warning");
+        warning.SetActive(false);
+        EngineHost.SetField(setter, "_variablesUpdater", updater);
+        EngineHost.SetField(setter, "_warning", warning);
+        foreach (int degree in new[] { 0, 90, 180, 270 }) updater.OnPatientCapabilityChanged.AddListener(capability => setter.UpdateRange(degree));
+        foreach (var direction in new[] { "Front", "Right", "Back", "Left" })
+        {
+            var area = new GameObject(direction + " Area", typeof(RectTransform));
+            ((RectTransform)area.transform).sizeDelta = new Vector2(200, 200);
+            var handle = new GameObject(direction + " Handle", typeof(RectTransform)).AddComponent<UIHandle>();
+            handle.transform.SetParent(area.transform, false);
+            bool reversed = direction == "Back" || direction == "Left";
+            EngineHost.SetField(handle, "_area", area.transform);
+            EngineHost.SetField(handle, "_bottomLeft", reversed ? Vector2.one : -Vector2.one);
+            EngineHost.SetField(handle, "_topRight", reversed ? -Vector2.one : Vector2.one);
+            (direction == "Front" || direction == "Back" ? handle.ValueYChanged : handle.ValueXChanged).AddListener(
+                (UnityAction<float>)System.Delegate.CreateDelegate(typeof(UnityAction<float>), setter, $"On{direction}HandleValueChanged"));
+            var field = new GameObject(direction + " Effort Field", typeof(RectTransform)).AddComponent<InputField>();
+            field.onEndEdit.AddListener((UnityAction<string>)System.Delegate.CreateDelegate(typeof(UnityAction<string>), setter, $"OnGP{direction}EffortValueChanged"));
+            EngineHost.SetField(setter, "_handle" + direction, handle);
+            EngineHost.SetField(setter, "_inputField" + direction, field);
+            EngineHost.SetField(setter, "_effortText" + direction, new GameObject(direction + " Effort Text", typeof(RectTransform)).AddComponent<Text>());
+        }
+        return setter;
+    }
+
+    [Fact]
+    public void EffortSetterFieldsSetTheEffortCapabilityClampsTheHandlesAndNoPossibleDirectionWarns()
+    {
+        ResetVariables();
+        VariablesUpdater updater = null;
+        EffortSetter setter = null;
+        EngineHost.LoadScene(0, () => setter = PlaceEffortSetter(updater = new GameObject("Systems").AddComponent<VariablesUpdater>()));
+        Run(0.1f);
+        var frontField = Field<InputField>(setter, "_inputFieldFront");
+        frontField.onEndEdit.Invoke("-40");
         Assert.Equal(0.6f, Variables.PatientEffort[90], 4);
         Assert.Equal("-40%", Field<Text>(setter, "_effortTextFront").text);
-        Assert.Equal(-0.4f, Field<UIHandle>(setter, "_handleFront").ValueY, 4);
-        Assert.Equal("-40", Field<InputField>(setter, "_inputFieldFront").text);
+        Assert.Equal("-40", frontField.text);
+
+        frontField.onEndEdit.Invoke("50");
+        Variables.PatientCapability[90] = 6;
+        updater.PatientCapabilityChanged();
+        Assert.Equal(4f / 3, Variables.PatientEffort[90], 3);
+        Assert.Equal("33", frontField.text);
 
         var warning = Field<GameObject>(setter, "_warning");
+        Assert.False(warning.activeSelf);
         foreach (var direction in new[] { "Front", "Right", "Back", "Left" })
             Field<InputField>(setter, "_inputField" + direction).onEndEdit.Invoke("-100");
         Assert.True(warning.activeSelf);
-        setter.OnGPRightEffortValueChanged("0");
+        Field<InputField>(setter, "_inputFieldRight").onEndEdit.Invoke("0");
         Assert.False(warning.activeSelf);
     }
 
@@ -148,7 +204,8 @@ public class PanelTests : GameTest
     public void SecondScreenChoiceIsSavedAndAppliedAtTheNextStart()
     {
         StartScene();
-        Find<SwitchBox>().ToggleValue();
+        var click = Find<SwitchBox>().GetComponent<Button>().onClick;
+        click.Invoke();
         Run(0.2f);
         Assert.True(Settings.GetBool("enableSecondScreenDisplay"));
         AssertNear(new Vector3(0.5f, 0), Find<SwitchBox>().cursor.anchorMin);
@@ -162,8 +219,9 @@ public class PanelTests : GameTest
         Assert.False(UnityEngine.XR.XRSettings.enabled);
         Assert.Equal("Main Camera", secondCamera.transform.parent.name);
 
-        Find<SwitchBox>().ToggleValue();
-        Find<SwitchBox>().ToggleValue();
+        click = Find<SwitchBox>().GetComponent<Button>().onClick;
+        click.Invoke();
+        click.Invoke();
         Assert.False(Settings.GetBool("enableSecondScreenDisplay"));
         StartScene();
         Assert.False(GameObject.Find("Second Screen Camera"));
