@@ -53,7 +53,8 @@ public class Follower : MonoBehaviour
 
     private void Update()
     {
-        // Update reads the target without a null check, so a null target throws here.
+        // A follower with no target stays where it is.
+        if (ObjectToFollow == null) return;
         var difference = ObjectToFollow.transform.position - transform.position;
         float distance = difference.magnitude;
 

@@ -430,9 +430,10 @@ durationLabel.text = Mathf.Abs((Variables.session_duration > 0 ? Variables.sessi
         }
         else
         {
+            // Stock current value in backup variable for later restoration in random mode, unless it is already locked
+            if (_losStepsToggle.GetComponent<UIEnabler>().Interactable)
+                Variables.LOSStepsToggleCache = _losStepsToggle.isOn;
             _losStepsToggle.GetComponent<UIEnabler>().Interactable = false;
-            // Stock current value in backup variable for later restoration in random mode
-            Variables.LOSStepsToggleCache = _losStepsToggle.isOn;
             // Forcibly lock it on for ordered or reverse order modes
             _losStepsToggle.isOn = true;
         }

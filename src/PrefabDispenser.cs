@@ -71,10 +71,9 @@ public class PrefabDispenser : MonoBehaviour {
         var percentX = Mathf.InverseLerp(0, regionSize.x, position.x);
         var percentY = Mathf.InverseLerp(0, regionSize.y, position.y);
 
-        // The clamp allows width itself, one past the last pixel; GetPixel then applies the
-        // texture's wrap mode.
-        var x = Mathf.Clamp(Mathf.RoundToInt(Mathf.Lerp(0, HeightMap.width, percentX)), 0, HeightMap.width);
-        var y = Mathf.Clamp(Mathf.RoundToInt(Mathf.Lerp(0, HeightMap.height, percentY)), 0, HeightMap.height);
+        // The clamp keeps the index within the last pixel.
+        var x = Mathf.Clamp(Mathf.RoundToInt(Mathf.Lerp(0, HeightMap.width, percentX)), 0, HeightMap.width - 1);
+        var y = Mathf.Clamp(Mathf.RoundToInt(Mathf.Lerp(0, HeightMap.height, percentY)), 0, HeightMap.height - 1);
 
         var pixel = HeightMap.GetPixel(x, y);
         var greyValue = pixel.r;

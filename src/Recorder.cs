@@ -184,9 +184,9 @@ public class Recorder: MonoBehaviour
         var result = new FreeModeResult() { ExitsCount = 0, CollectingTime = 0 };
 
         var goalOffset = (_goalDrop.transform.position - _centerCollider.transform.position).XY() / Variables.DistanceFromCenter;
-        // The circle radius is the collider radius times the world X scale, in the same units as
-        // the offset.
-        var dropCollider = new Circle2D(goalOffset, _goalDrop.GetComponent<SphereCollider>().radius * _goalDrop.transform.lossyScale.x);
+        // The circle radius is the collider radius times the world X scale, divided by
+        // DistanceFromCenter like the offset.
+        var dropCollider = new Circle2D(goalOffset, _goalDrop.GetComponent<SphereCollider>().radius * _goalDrop.transform.lossyScale.x / Variables.DistanceFromCenter);
 
         // SkipWhile works here only because records are stored in increasing time order.
         var recordsAfterSpawn = _records.Take(_availableIdx).SkipWhile(record => record.time < _goalSpawnTime);

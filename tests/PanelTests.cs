@@ -27,6 +27,7 @@ public class PanelTests : GameTest
 
         var losSteps = Widget<Toggle>("_losStepsToggle");
         losSteps.isOn = false;
+        Widget<Dropdown>("_objectiveOrderDropdown").value = (int)ObjectiveOrders.Clockwise;
         Widget<Dropdown>("_objectiveOrderDropdown").value = (int)ObjectiveOrders.AntiClockwise;
         Assert.Equal(ObjectiveOrders.AntiClockwise, Variables.ObjectiveOrder);
         Assert.True(Variables.LOSSteps);

@@ -70,17 +70,24 @@ public class ResultTests : GameTest
     {
         StartPlaying();
         Find<GUIBehaviour>().OnReturnToCenterModeToggled(false);
+        // 1.05 m beside the drop, back to the centre, then onto it: never inside the drop.
         var goal = (Vector2)(WaitForDrop(1.1f).transform.position / 3);
-        LeanAlong(0.3f, Vector2.zero, goal);
-        Run(0.5f);
-        LeanAlong(0.3f, goal, Vector2.zero, goal);
+        LeanAlong(1, Vector2.zero, goal + new Vector2(0.35f, 0), Vector2.zero, goal);
         Run(1.2f);
-
         var result = Variables.GetFreeModeResults().Single();
+        Assert.Equal(0, result.ExitsCount);
+        Assert.InRange(result.CollectingTime, 2.7f, 2.9f);
+
+        // Onto the next drop, out 2.1 m past it and back: one exit.
+        var next = (Vector2)(WaitForDrop(3.1f).transform.position / 3);
+        LeanAlong(0.3f, goal, next);
+        Run(0.3f);
+        LeanAlong(0.3f, next, next * (1 + 0.7f / next.magnitude), next);
+        Run(1.2f);
+        result = Variables.GetFreeModeResults().Last();
         Assert.Equal(1, result.ExitsCount);
-        Assert.InRange(result.CollectingTime, 0.1f, 0.6f);
-        Assert.Equal("1.0", Text("_exitsCountText"));
-        Assert.Equal($"{result.CollectingTime:F2}", Text("_collectTimeText"));
+        Assert.Equal("0.5", Text("_exitsCountText"));
+        Assert.Equal($"{Variables.GetFreeModeResults().Average(r => r.CollectingTime):F2}", Text("_collectTimeText"));
     }
 
     static List<LOS.Record> Records(params (float time, float y)[] samples) =>

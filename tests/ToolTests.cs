@@ -42,6 +42,13 @@ public class ToolTests : GameTest
         Assert.All(placed, t => Assert.StartsWith("Tree(Clone)(dispensed", t.name));
         Assert.All(placed, t => Assert.InRange(t.localScale.x, 1, 2));
         Assert.All(placed.Zip(points, (t, p) => t.position.y - p.y), dy => Assert.InRange(dy, 0, 1));
+
+        // Red rising with x: the far edge takes the last column's height.
+        dispenser.HeightMap = new Texture2D(8, 8);
+        for (int x = 0; x < 8; x++) for (int y = 0; y < 8; y++) dispenser.HeightMap.SetPixel(x, y, new Color(x / 7f, 0, 0));
+        dispenser.Min = 1; dispenser.Max = 6;
+        Assert.Equal(1, dispenser.GetHeightAt(new Vector2(0, 5)), 4);
+        Assert.Equal(6, dispenser.GetHeightAt(new Vector2(9.9f, 5)), 4);
     }
 
     sealed class ConsoleInput : IDisposable
@@ -117,7 +124,7 @@ public class ToolTests : GameTest
         var hive = Point("Hive", -0.1f);
         var entrance = Point("Entrance", 0.2f);
         var pollen = Point("Pollen", 0.9f);
-        pollen.AddComponent<Follower>().ObjectToFollow = pollen;
+        pollen.AddComponent<Follower>();
         var bee = new GameObject("Bee");
         bee.SetActive(false);
         var seeker = bee.AddComponent<PollenSeekerBee>();
@@ -132,5 +139,6 @@ public class ToolTests : GameTest
         Run(3);
         Assert.False(bee);
         Assert.False(pollen);
+        Assert.False(Logged("Exception", ""));
     }
 }
