@@ -70,7 +70,7 @@ public class ResultTests : GameTest
     {
         StartPlaying();
         Find<GUIBehaviour>().OnReturnToCenterModeToggled(false);
-        // 1.05 m beside the drop, back to the centre, then onto it: never inside the drop.
+        // 1.05 m beside the drop, back to the centre, then onto it: no exit.
         var goal = (Vector2)(WaitForDrop(1.1f).transform.position / 3);
         LeanAlong(1, Vector2.zero, goal + new Vector2(0.35f, 0), Vector2.zero, goal);
         Run(1.2f);
