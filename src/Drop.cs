@@ -44,8 +44,8 @@ public class Drop : MonoBehaviour
     [SerializeField, Tooltip("The maximum amount of time to pickup the drop")]
     private float _timeUnpop = 10;
 	/// <summary>
-	/// Once timed out, a new value is only stored. Before that, a running countdown restarts from
-	/// zero with the new limit.
+	/// Once timed out or taken, a new value is only stored. Before that, a running countdown
+	/// restarts from zero with the new limit.
 	/// </summary>
 	public float TimeUnpop
 	{
@@ -151,6 +151,7 @@ public class Drop : MonoBehaviour
         }
         // Stop the timer
         StopCoroutine(_timeUnpopCountCoroutine);
+        _timeUnpopIsOut = true;
         // deactivate the collider
         GetComponent<SphereCollider>().enabled = false;
         _timer.Stop();
@@ -199,6 +200,7 @@ public class Drop : MonoBehaviour
 
     private void TimeOut()
     {
+        _timeUnpopIsOut = true;
         GetComponent<SphereCollider>().enabled = false;
         _timer.Stop();
         _audioSource.clip = _missedSound;

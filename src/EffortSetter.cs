@@ -136,9 +136,8 @@ public class EffortSetter : MonoBehaviour
 
     private void CheckUsability()
     {
-        // _warning sits under the optional attributes, yet this call needs it assigned once
-        // initialization is done.
-        _warning.SetActive(!Variables.GetUsability());
+        // _warning sits under the optional attributes, so a scene may leave it out.
+        if (_warning) _warning.SetActive(!Variables.GetUsability());
     }
 
     /// <summary>

@@ -63,11 +63,11 @@ public class Ellipse2D
     /// </summary>
     public Intersection2D IntersectionsWithLine(Line line)
     {
-        // Degenerate ellipse collapsed to the origin: only a line starting exactly at the origin
+        // Degenerate ellipse collapsed to the origin: only a line passing through the origin
         // counts as touching it.
         if (xAxis == 0 && yAxis == 0)
         {
-            if (line.start == new Vector2(0,0))
+            if (line.start.x * line.direction.y - line.start.y * line.direction.x == 0)
             {
                 return Intersection2D.Single(new Vector2(0, 0));
             }
@@ -95,6 +95,14 @@ public class Ellipse2D
             // quadratic solved below.
             var a = yAxis * yAxis;
             var b = xAxis * xAxis;
+
+            // A vertical line x = start.x has no slope, so y is solved instead:
+            // b*y² + a*(x² - b) = 0.
+            if (line.direction.x == 0)
+            {
+                return Intersection2D.Auto(LOSUtilities.SolveEquation(b, 0, a * (line.start.x * line.start.x - b))
+                    .Select(y => new Vector2(line.start.x, y)).ToArray());
+            }
             
             var slope = line.GetSlope();
             var yWhenX0 = line.GetYWhenXIs0();

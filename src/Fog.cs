@@ -15,7 +15,9 @@ public class Fog : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
-        // A new material is made every frame and assigned with the camera position in _Camera.
+        // A new material is made every frame and assigned with the camera position in _Camera;
+        // the previous frame's one is destroyed.
+        Destroy(GetComponent<MeshRenderer>().material);
         Material mat = new Material(material);
 
         mat.SetVector("_Camera", new Vector4(camera.position.x, camera.position.y, camera.position.z, 1));

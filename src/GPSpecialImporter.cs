@@ -74,9 +74,8 @@ public class GPSpecialImporter : MonoBehaviour
     private static Patient GetCurrentPatient(string gpDataFolderPath, string selectedPatientID)
     {
         DirectoryInfo dir_patients_info = new DirectoryInfo($"{gpDataFolderPath}\\Patients");
-        // Matching is by substring, so a short ID can select another patient's file; the first
-        // match wins.
-        FileInfo fi_patient_number = dir_patients_info.GetFiles("*.json").ToList().Find(x => x.Name.Contains(selectedPatientID));
+        // The patient's file is named by its ID, like the session files.
+        FileInfo fi_patient_number = dir_patients_info.GetFiles("*.json").ToList().Find(x => x.Name == $"{selectedPatientID}.json");
 
         if (fi_patient_number == null)
         {

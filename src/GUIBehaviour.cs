@@ -189,11 +189,10 @@ durationLabel.text = Mathf.Abs((Variables.session_duration > 0 ? Variables.sessi
             if (capabilitySlider)
             {
                 capabilitySlider.SetValue(Variables.PatientCapability[index]);
-                // PatientCapability is indexed by angle in degrees, so the step is 90: right is 0,
-                // front 90, left 180, back 270. The index only advances when the slider exists, so
-                // a missing slider shifts every later direction onto the wrong angle.
-                index += 90;
             }
+            // PatientCapability is indexed by angle in degrees, so the step is 90: right is 0,
+            // front 90, left 180, back 270. The index advances for a missing slider too.
+            index += 90;
         }
         index = 0;
         // Same angle indexing as the capability loop (0, 90, 180, 270), but here every slider is

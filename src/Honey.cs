@@ -99,7 +99,9 @@ public class Honey : MonoBehaviour
         var normal = new Vector4(tmp.x, tmp.y, tmp.z,
             -transform.position.y - _height * transform.lossyScale.y);
 
-        // A new material instance is created on every update so each jar has its own plane value.
+        // A new material instance is created on every update so each jar has its own plane value;
+        // the previous one is destroyed.
+        Destroy(GetComponent<MeshRenderer>().material);
         Material material = new Material(_honeyMaterial);
         material.SetVector("_Plane", normal);
         GetComponent<MeshRenderer>().material = material;

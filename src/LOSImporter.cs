@@ -91,18 +91,19 @@ public class LOSImporter : MonoBehaviour
 		if (bestSessionCapabilities != null)
 		{
 			string dateText;
+			CultureInfo dateCulture;
 			if (LocalizationManager.CurrentLanguage.Contains("French"))
 			{
-				// Changes the culture of the whole thread, not only this date string.
-				Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+				// Only the date string is French; the thread keeps the English number format.
+				dateCulture = new CultureInfo("fr-FR");
 				dateText = "dddd dd MMMM yyyy \"à\" H:mm";
 			}
 			else
 			{
-				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+				dateCulture = new CultureInfo("en-US");
 				dateText = "dddd, MMMM dd, yyyy \"at\" h:mm tt";
 			}
-			_sessionText.text = LocalizationManager.GetTranslation("SessionFound") + " " + lastSession.BeginDate.GetValueOrDefault().ToString(dateText);
+			_sessionText.text = LocalizationManager.GetTranslation("SessionFound") + " " + lastSession.BeginDate.GetValueOrDefault().ToString(dateText, dateCulture);
 
 			// Keys are angles in degrees: 0 right, 90 front, 180 left, 270 back.
 			_capabilityFront.SetValue(lastSessionCapabilities[90]);

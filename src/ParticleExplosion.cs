@@ -111,10 +111,8 @@ public class ParticleExplosion : MonoBehaviour
 
 			// Unclamped, so the last step can overshoot the end colour slightly.
 			Color newColor = Color.LerpUnclamped(_baseColor, endColor, progress);
-			// A new material is made on every step from the same source material.
-			var newMat = new Material(_material);
-			newMat.SetColor("_EmissionColor", newColor);
-			_meshRenderer.material = newMat;
+			// Every step sets the colour on the renderer's own material, taken at Awake.
+			_material.SetColor("_EmissionColor", newColor);
 
 			yield return new WaitForSeconds(_timeRate);
 		}

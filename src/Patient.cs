@@ -114,10 +114,7 @@ public class Patient
 
     public override int GetHashCode()
     {
-        // Every member is read without a null check. Each reference field must be non-null,
-        // including any set after construction.
-        return Id.GetHashCode() ^ UserInformations.GetHashCode() ^ BirthDate.GetHashCode() ^ DoctorIDAttached.GetHashCode()
-            ^ SessionsID.GetHashCode() ^ Pathology.GetHashCode() ^ Gender.GetHashCode() ^ RegistrationDate.GetHashCode()
-            ^ PractionnerIDAttached.GetHashCode() ^ SocSecurityNumber.GetHashCode();
+        // Like Equals, the hash reads the Id alone.
+        return Id.GetHashCode();
     }
 }

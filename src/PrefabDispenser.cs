@@ -30,7 +30,7 @@ public class PrefabDispenser : MonoBehaviour {
     {
         // Points are regenerated on every inspector change, so their layout changes with each
         // edit.
-        var originPosition = container?.position ?? Vector3.zero;
+        var originPosition = container ? container.position : Vector3.zero;
 
         if (HeightMap == null){
             points = (
@@ -47,7 +47,7 @@ public class PrefabDispenser : MonoBehaviour {
     void OnDrawGizmos()
     {
         Gizmos.DrawWireCube(
-            (container?.position ?? Vector3.zero) + 
+            (container ? container.position : Vector3.zero) + 
             new Vector3(regionSize.x/2, 0, regionSize.y/2),
             
             new Vector3(regionSize.x, 0, regionSize.y));

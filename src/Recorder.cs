@@ -193,6 +193,7 @@ public class Recorder: MonoBehaviour
         if (recordsAfterSpawn.Count() == 0)
         {
             Debug.LogError("No record (after spawn) found.");
+            return;
         }
         var lastProcessedRecord = recordsAfterSpawn.First();
 

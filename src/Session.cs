@@ -103,8 +103,7 @@ public class Session
 
     public override int GetHashCode()
     {
-        // Id, Comment and PatientID must be non-null here; only SelectedModuleID is checked.
-        return Id.GetHashCode() ^ (SelectedModuleID == null ? 0 : SelectedModuleID.GetHashCode()) ^ BeginDate.GetHashCode() ^ EndDate.GetHashCode()
-            ^ Comment.GetHashCode() ^ PatientID.GetHashCode();
+        // Like Equals, the hash reads the Id alone.
+        return Id.GetHashCode();
     }
 }

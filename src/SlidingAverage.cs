@@ -63,8 +63,9 @@ public class SlidingAverage
     private void ValueRemoved(float value)
     {
         // This undoes one sample from the mean; for example a mean of 15 over 3 values, minus 10,
-        // gives (45-10)/2 = 17.5. It is called before Dequeue, so Count still includes the value.
-        _average = (_average * _measures.Count - value) / (_measures.Count - 1);
+        // gives (45-10)/2 = 17.5. It is called before Dequeue, so Count still includes the value;
+        // removing the last value leaves a mean of 0.
+        _average = _measures.Count == 1 ? 0 : (_average * _measures.Count - value) / (_measures.Count - 1);
     }
 
     private void ValueAdded(float value)

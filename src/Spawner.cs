@@ -241,6 +241,7 @@ public class Spawner : MonoBehaviour
         }
 
         var kept = possibleAngles.ElementAt(UnityEngine.Random.Range(0, possibleAngles.Count()));
+        var previousAngle = _lastDrawnAngle;
         _lastDrawnAngle = kept;
 
         // The kept axis is jittered by up to ±45° toward each neighbouring axis that has a
@@ -252,9 +253,9 @@ public class Spawner : MonoBehaviour
         var lowValue2 = Variables.GetSpawnPercentageAt(otherAngle2) == 0 ? 0 : Mathf.FloorToInt(45f);
         if (_lastDrawnAngle != null)
         {
-            // No jitter is applied toward the axis that was just drawn.
-            if (otherAngle1 == _lastDrawnAngle) { lowValue1 = 0; }
-            else if (otherAngle2 == _lastDrawnAngle) { lowValue2 = 0; }
+            // No jitter is applied toward the axis drawn the time before.
+            if (otherAngle1 == previousAngle) { lowValue1 = 0; }
+            else if (otherAngle2 == previousAngle) { lowValue2 = 0; }
 
             if (lowValue1 != 0 && Variables.GetSpawnPercentageAt(otherAngle1) < Mathf.Epsilon) { lowValue1 = -5; }
             if (lowValue2 != 0 && Variables.GetSpawnPercentageAt(otherAngle2) < Mathf.Epsilon) { lowValue2 = 5; }

@@ -23,6 +23,7 @@ public class ImporterTests : GameTest, IDisposable
     public void Dispose()
     {
         Environment.CurrentDirectory = _previousFolder;
+        I2.Loc.LocalizationManager.CurrentLanguage = "English";
         Directory.Delete(_gameFolder, true);
     }
 
@@ -80,6 +81,11 @@ public class ImporterTests : GameTest, IDisposable
         Assert.False(Shown("_sessionLoading"));
         Assert.False(Shown("_sessionIncompleteWarning"));
         Assert.Equal("Last LOS assessment found: Friday, March 01, 2024 at 10:30 AM", Field<Text>(Importer, "_sessionText").text);
+
+        I2.Loc.LocalizationManager.CurrentLanguage = "French";
+        StartScene();
+        Assert.Equal("Dernier bilan LOS trouvé : vendredi 01 mars 2024 à 10:30", Field<Text>(Importer, "_sessionText").text);
+        Assert.Equal("3.2", Capability("Front").ToString());
     }
 
     [Fact]
@@ -102,7 +108,7 @@ public class ImporterTests : GameTest, IDisposable
         Assert.True(Shown("_sessionTextContainer"));
         Assert.True(Logged("Warning", "\"gp.lock\" or \"Input.json\" could not be found"));
 
-        WritePlatformData("P9999");
+        WritePlatformData("P004");
         StartScene();
         Assert.True(Logged("Warning", "Cannot get patient informations"));
 

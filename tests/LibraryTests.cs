@@ -45,6 +45,9 @@ public class LibraryTests : GameTest
         Assert.Single(hits.points);
         Assert.Equal(1, hits.points[0].x * hits.points[0].x / 4 + hits.points[0].y * hits.points[0].y, 4);
         Assert.Equal(Intersection2D.Type.Single, new Ellipse2D(Vector2.zero, 0, 1).IntersectionsWithLine(new Line(new Vector2(-1, 0.5f), new Vector2(1, 0))).type);
+        var vertical = ellipse.IntersectionsWithLine(new Line(new Vector2(1, 5), new Vector2(0, -1)));
+        AssertNear(new Vector2(1, -Mathf.Sqrt(0.75f)), vertical.points[0]);
+        AssertNear(new Vector2(1, Mathf.Sqrt(0.75f)), vertical.points[1]);
 
         Assert.True(new Circle2D(Vector2.one, -1).Contains(new Vector2(1, 2)));
         Assert.False(new Circle2D(Vector2.one, 1).Contains(new Vector2(2, 2)));
@@ -100,6 +103,8 @@ public class LibraryTests : GameTest
         Run(1.2f);
         Assert.Equal(20, average.Average, 4);
         Assert.Equal(1, average.Count);
+        Run(0.5f);
+        Assert.Equal(0, average.Average);
 
         EngineHost.Reset();
         new GameObject("Sample").AddComponent<Test>();
@@ -135,6 +140,7 @@ public class LibraryTests : GameTest
         Assert.Equal("Lyon", patient.UserInformations.City);
         Assert.True(patient == patient.Clone());
         Assert.True(patient != new Patient(patient));
+        Assert.Equal(patient.GetHashCode(), patient.Clone().GetHashCode());
 
         var values = new SettingsManager();
         values.SessionParametersManager.ParameterManager.Parameters["MXE Avant"] = new SessionParameters.AParameter { Content = "50" };
@@ -143,6 +149,9 @@ public class LibraryTests : GameTest
         Assert.Equal("50", session.OutputValues.SessionParametersManager.ParameterManager.Parameters["MXE Avant"].Content);
         Assert.Equal(session, session.Clone());
         Assert.NotEqual(session, new Session(session));
+        var edited = session.Clone();
+        edited.Comment = "edited";
+        Assert.Contains(edited, new HashSet<Session> { session });
     }
 
     [Fact]

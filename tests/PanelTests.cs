@@ -98,6 +98,15 @@ public class PanelTests : GameTest
         left.SetValue(6);
         Assert.Equal(1, Variables.PatientEffort[180]);
         AssertEffortsAreWhatTheSlidersShow();
+
+        // A scene without the front slider still gives each other slider its own direction.
+        ResetVariables();
+        Variables.PatientCapability[180] = 6;
+        SceneBuilder.Build();
+        EngineHost.SetField(Gui, "_frontSlider", null);
+        Run(0.1f);
+        Assert.Equal(6, Widget<SliderBlock>("_leftSlider").GetValue());
+        Assert.Equal(6, Variables.PatientCapability[180]);
     }
 
     static void AssertEffortsAreWhatTheSlidersShow()

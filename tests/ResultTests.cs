@@ -88,6 +88,16 @@ public class ResultTests : GameTest
         Assert.Equal(1, result.ExitsCount);
         Assert.Equal("0.5", Text("_exitsCountText"));
         Assert.Equal($"{Variables.GetFreeModeResults().Average(r => r.CollectingTime):F2}", Text("_collectTimeText"));
+
+        // A drop taken before any record follows its spawn (nothing is recorded while paused) saves no result.
+        Variables.GamePaused = true;
+        Run(0.1f);
+        Variables.GamePaused = false;
+        var unrecorded = Object.Instantiate(Field<Drop>(Find<Spawner>(), "_dropPrefab"), Vector3.zero, Quaternion.identity);
+        Find<Recorder>().DropSpawned(unrecorded.gameObject);
+        unrecorded.OnPlayerTaken.Invoke();
+        Assert.Equal(2, Variables.GetFreeModeResults().Count);
+        Assert.True(Logged("Error", "No record (after spawn) found."));
     }
 
     static List<LOS.Record> Records(params (float time, float y)[] samples) =>

@@ -159,4 +159,19 @@ public class RoundTests : GameTest
         Field<SolviraDevelopment.Parameters.SliderBlock>(Find<GUIBehaviour>(), "_objectiveSizeSlider").SetValue(150);
         AssertNear(new Vector3(1.5f, 1, 1.5f), Drops().Single().transform.localScale);
     }
+
+    [Fact]
+    public void RandomOrderWithoutStepsNeverJittersTowardThePreviousAxis()
+    {
+        StartScene();
+        Variables.LOSSteps = false;
+        var spawner = Find<Spawner>();
+        var drawAngle = typeof(Spawner).GetMethod("DrawAngle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        for (int draw = 0; draw < 200; draw++)
+        {
+            int? previousAxis = Field<int?>(spawner, "_lastDrawnAngle");
+            int angle = (int)drawAngle.Invoke(spawner, null);
+            if (previousAxis != null) Assert.InRange(System.Math.Abs((angle - previousAxis.Value + 540) % 360 - 180), 90, 180);
+        }
+    }
 }

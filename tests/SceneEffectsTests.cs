@@ -52,9 +52,13 @@ public class SceneEffectsTests : GameTest
         Assert.Equal(Time.time, GameObject.Find("Water").GetComponent<Renderer>().materials[0].GetTextureOffset("_MainTex").x, 3);
         Assert.Equal(DepthTextureMode.Depth, GameObject.Find("Main Camera").GetComponent<Camera>().depthTextureMode);
 
+        var fogMaterial = GameObject.Find("Ground").GetComponent<Renderer>().material;
+        var honeyMaterial = jar.GetComponent<MeshRenderer>().material;
         jar.transform.position = new Vector3(2, 1, 0);
         Run(0.05f);
         Assert.Equal(-1 - 0.5f, jar.GetComponent<MeshRenderer>().material.GetVector("_Plane").w, 4);
+        Assert.False(fogMaterial);
+        Assert.False(honeyMaterial);
     }
 
     [Fact]
@@ -91,6 +95,9 @@ public class SceneEffectsTests : GameTest
         Run(1.1f);
         Assert.Equal(1, missed);
         Assert.Contains("Missed", drop.GetComponent<Animator>().Triggers);
+        drop.TimeUnpop = 0.1f;
+        Run(0.3f);
+        Assert.Equal(1, missed);
     }
 
     [Fact]
@@ -106,9 +113,11 @@ public class SceneEffectsTests : GameTest
         explosion.OnParticulesStart.AddListener(() => started++);
         explosion.OnParticulesEnd.AddListener(() => ended++);
 
+        var material = go.GetComponent<MeshRenderer>().material;
         explosion.Play();
         Run(0.4f);
-        Assert.True(go.GetComponent<MeshRenderer>().material.GetColor("_EmissionColor").r > 0.3f);
+        Assert.True(material.GetColor("_EmissionColor").r > 0.3f);
+        Assert.Same(material, go.GetComponent<MeshRenderer>().material);
         Assert.Equal(0, started);
         Run(0.45f);
         Assert.Equal(1, started);
