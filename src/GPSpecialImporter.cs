@@ -52,9 +52,7 @@ public class GPSpecialImporter : MonoBehaviour
             return $"C:\\Users\\{Environment.UserName}\\AppData\\LocalLow\\Solvira\\GPData";
         }
 
-        string gpDataFolderPath = gp_folder_path;
-
-        string gpDataPathFilePath = $"{gpDataFolderPath}\\gpData.path";
+        string gpDataPathFilePath = $"{gp_folder_path}\\gpData.path";
 
         if (!File.Exists(gpDataPathFilePath))
         {

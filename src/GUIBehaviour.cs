@@ -312,14 +312,14 @@ durationLabel.text = Mathf.Abs((Variables.session_duration > 0 ? Variables.sessi
         // sprite asset must be the digit glyphs.
         var spriteAssetLocation = "<sprite index=\"{0}\">";
 
-        return number.ToString().Select(digit => string.Format(spriteAssetLocation, digit)).Aggregate("", (aggregate, nextElement) => aggregate + nextElement, aggregate => aggregate);
+        return number.ToString().Select(digit => string.Format(spriteAssetLocation, digit)).Aggregate("", (aggregate, nextElement) => aggregate + nextElement);
     }
 
     public void UsableResultsNumberChanged(int usableRecordNumber)
     {
         // With DropTaken at 0 the division gives NaN or infinity before rounding. Worked example:
         // 3 usable records out of 4 taken displays "3 (75%)".
-        _usableRecordsText.text = $"{usableRecordNumber} ({Mathf.RoundToInt(((float)usableRecordNumber / (float)Variables.DropTaken * 100))}%)";
+        _usableRecordsText.text = $"{usableRecordNumber} ({Mathf.RoundToInt((float)usableRecordNumber / Variables.DropTaken * 100)}%)";
 
         LOS.Result meanBetweenUsableResults = Variables.GetMeanOfUsableResults();
 

@@ -93,10 +93,9 @@ public class Honey : MonoBehaviour
 
     void UpdateAppearance()
     {
-        var tmp = new Vector3(0, 1, 0);
         // Plane with upward normal whose w places it at the honey surface in world height, e.g.
         // position y 2, height 0.5, scale 2 gives w -3.
-        var normal = new Vector4(tmp.x, tmp.y, tmp.z,
+        var normal = new Vector4(0, 1, 0,
             -transform.position.y - _height * transform.lossyScale.y);
 
         // A new material instance is created on every update so each jar has its own plane value;

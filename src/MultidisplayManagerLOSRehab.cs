@@ -58,7 +58,7 @@ public class MultidisplayManagerLOSRehab : MonoBehaviour
 				return Settings.GetBool("enableSecondScreenDisplay");
 			}
 		}
-		catch (System.Exception e)
+		catch (System.Exception)
 		{
 			Debug.Log(debugPrefixe + "Can't check for parameter : enableSecondScreenDisplay");
 		}

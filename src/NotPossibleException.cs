@@ -25,5 +25,5 @@ public class NotPossibleException : Exception
 	protected NotPossibleException(SerializationInfo info, StreamingContext context) : base(info, context)
 	{
 	}
+	#endregion
 }
-#endregion

@@ -45,7 +45,7 @@ public class Patient
         UserInformations = userInformations==null ? new UserInformations() : userInformations.Clone();
         BirthDate = birthDate;
         DoctorIDAttached = doctorIDAttached == null ? "" : doctorIDAttached.Clone() as string;
-        SessionsID = sessionsID == null ? new List<string>() : (sessionsID.Clone() as List<string>);
+        SessionsID = sessionsID == null ? new List<string>() : sessionsID.Clone();
         Pathology = pathology == null ? "" : pathology.Clone() as string;
         Gender = gender;
         RegistrationDate = registrationDate;
@@ -62,7 +62,7 @@ public class Patient
         UserInformations = other.UserInformations == null ? new UserInformations() : other.UserInformations.Clone();
         BirthDate = other.BirthDate;
         DoctorIDAttached = other.DoctorIDAttached == null ? "" : other.DoctorIDAttached.Clone() as string;
-        SessionsID = other.SessionsID == null ? new List<string>() : (other.SessionsID.Clone() as List<string>);
+        SessionsID = other.SessionsID == null ? new List<string>() : other.SessionsID.Clone();
         Pathology = other.Pathology == null ? "" : other.Pathology.Clone() as string;
         Gender = other.Gender;
         RegistrationDate = other.RegistrationDate;
@@ -73,11 +73,8 @@ public class Patient
     public Patient Clone()
     {
         Patient copy = new Patient(this);
-        if (copy != null)
-        {
-            // Reuses the source Id so the clone equals this patient.
-            copy.Id = Id == null ? "" : Id.Clone() as string;
-        }
+        // Reuses the source Id so the clone equals this patient.
+        copy.Id = Id == null ? "" : Id.Clone() as string;
         return copy;
     }
 

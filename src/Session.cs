@@ -62,11 +62,8 @@ public class Session
     public Session Clone()
     {
         Session copy = new Session(this);
-        if (copy != null)
-        {
-            // Restores the source Id so the clone compares equal to this session.
-            copy.Id = Id == null ? "" : Id.Clone() as string;
-        }
+        // Restores the source Id so the clone compares equal to this session.
+        copy.Id = Id == null ? "" : Id.Clone() as string;
         return copy;
     }
 

@@ -249,8 +249,8 @@ public class Spawner : MonoBehaviour
         var otherAngle1 = LOSUtilities.AbsoluteAngleDeg(kept - 90);
         var otherAngle2 = LOSUtilities.AbsoluteAngleDeg(kept + 90);
 
-        var lowValue1 = Variables.GetSpawnPercentageAt(otherAngle1) == 0 ? 0 : Mathf.CeilToInt(-45f);
-        var lowValue2 = Variables.GetSpawnPercentageAt(otherAngle2) == 0 ? 0 : Mathf.FloorToInt(45f);
+        var lowValue1 = Variables.GetSpawnPercentageAt(otherAngle1) == 0 ? 0 : -45;
+        var lowValue2 = Variables.GetSpawnPercentageAt(otherAngle2) == 0 ? 0 : 45;
         if (_lastDrawnAngle != null)
         {
             // No jitter is applied toward the axis drawn the time before.

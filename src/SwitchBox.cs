@@ -122,7 +122,7 @@ public class SwitchBox : MonoBehaviour
     {
         // With optionCount 2 and delta 1, the anchors span 0.5 to 1, so the cursor covers the
         // second half.
-        float normalizedPos = deltaPosition * ((float)(optionCount - 1) / (float)optionCount);
+        float normalizedPos = deltaPosition * ((float)(optionCount - 1) / optionCount);
         cursor.anchorMin = new Vector2(normalizedPos, 0);
         cursor.anchorMax = new Vector2(normalizedPos + 1 / (float)optionCount, 1);
         cursor.anchoredPosition = Vector2.zero;

@@ -223,8 +223,7 @@ public class UIHandle : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
 
   private Vector2 ClampProgress(Vector2 progress)
   {
-    progress = new Vector2(Mathf.Clamp01(progress.x), Mathf.Clamp01(progress.y));
-    return progress;
+    return new Vector2(Mathf.Clamp01(progress.x), Mathf.Clamp01(progress.y));
   }
 
   public void UpdateHandlePosition()
@@ -254,7 +253,6 @@ public class UIHandle : MonoBehaviour, IPointerEnterHandler, IPointerDownHandler
 
     //We get the new progress
     Vector2 oldValue = Value;
-    Vector2 oldProgress = _progress;
     // InverseLerp gives 0 on an axis of zero size, matching the zero-range rule used elsewhere.
     _progress = new Vector2(
         Mathf.InverseLerp(-rectangle.width / 2, rectangle.width / 2, clampedPosition.x),
