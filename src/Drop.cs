@@ -157,9 +157,9 @@ public class Drop : MonoBehaviour
         _timer.Stop();
         // Pull the player
         Player player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
-        Follower poll = Instantiate(_pollenPrefab, player.FollowPoint.transform.position, Quaternion.identity).GetComponent<Follower>();
-        poll.ObjectToFollow = player.FollowPoint;
-        player.FollowingPollen = poll;
+        Follower pollen = Instantiate(_pollenPrefab, player.FollowPoint.transform.position, Quaternion.identity).GetComponent<Follower>();
+        pollen.ObjectToFollow = player.FollowPoint;
+        player.FollowingPollen = pollen;
         // Play the drop pop animation
         GetComponent<Animator>().SetTrigger("Taken");
         // Play the sound

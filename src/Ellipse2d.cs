@@ -81,13 +81,13 @@ public class Ellipse2D
         // e.g. yAxis 1 spans y from -1 to 1.
         if (xAxis == 0)
         {
-            var tmp = new Vector2(0, yAxis*2);
-            return new Segment(center - tmp/2, tmp).IntersectionWith(line);
+            var diameter = new Vector2(0, yAxis*2);
+            return new Segment(center - diameter/2, diameter).IntersectionWith(line);
         }
         else if (yAxis == 0)
         {
-            var tmp = new Vector2(xAxis * 2, 0);
-            return new Segment(center - tmp / 2, tmp).IntersectionWith(line);
+            var diameter = new Vector2(xAxis * 2, 0);
+            return new Segment(center - diameter / 2, diameter).IntersectionWith(line);
         }
         else
         {

@@ -272,10 +272,10 @@ public class FlexibleLayout : LayoutGroup
         {
             float elementWidthHeightFactor = heights[i] / totalHeight * freeSpaceV;
 
-            float yCentralValue = yStart - elementWidthHeightFactor;
+            float yEnd = yStart - elementWidthHeightFactor;
 
             // Set bottom left corner
-            Vector2 startPosition = new Vector2(xStart, yCentralValue);
+            Vector2 startPosition = new Vector2(xStart, yEnd);
             // Set top right corner
             Vector2 endPosition = new Vector2(xEnd, yStart);
 
@@ -284,7 +284,7 @@ public class FlexibleLayout : LayoutGroup
             rect.offsetMin = new Vector2(0, 0);
             rect.offsetMax = new Vector2(0, 0);
 
-            yStart = yCentralValue - spacing;
+            yStart = yEnd - spacing;
             i++;
         }
     }

@@ -138,8 +138,8 @@ public class GPSpecialImporter : MonoBehaviour
             return Error(-1);
         }
 
-        CommunicationSettings output_connection_data = GetCommunicationSettings(input_json_path);
-        if (output_connection_data == null)
+        CommunicationSettings communicationSettings = GetCommunicationSettings(input_json_path);
+        if (communicationSettings == null)
         {
             return Error(-2);
         }
@@ -151,7 +151,7 @@ public class GPSpecialImporter : MonoBehaviour
             return Error(-3);
         }
 
-        Patient currentPatient = GetCurrentPatient(gpDataFolderPath, output_connection_data.SelectedPatient);
+        Patient currentPatient = GetCurrentPatient(gpDataFolderPath, communicationSettings.SelectedPatient);
         if (currentPatient == null)
         {
             return Error(-4);

@@ -310,9 +310,9 @@ durationLabel.text = Mathf.Abs((Variables.session_duration > 0 ? Variables.sessi
         // Each digit becomes a TextMesh Pro sprite tag whose index is the digit itself. For
         // example, 12 becomes <sprite index="1"><sprite index="2">, so sprites 0 to 9 in the
         // sprite asset must be the digit glyphs.
-        var spriteAssetLocation = "<sprite index=\"{0}\">";
+        var spriteTagFormat = "<sprite index=\"{0}\">";
 
-        return number.ToString().Select(digit => string.Format(spriteAssetLocation, digit)).Aggregate("", (aggregate, nextElement) => aggregate + nextElement);
+        return number.ToString().Select(digit => string.Format(spriteTagFormat, digit)).Aggregate("", (aggregate, nextElement) => aggregate + nextElement);
     }
 
     public void UsableResultsNumberChanged(int usableRecordNumber)

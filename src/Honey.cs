@@ -95,14 +95,14 @@ public class Honey : MonoBehaviour
     {
         // Plane with upward normal whose w places it at the honey surface in world height, e.g.
         // position y 2, height 0.5, scale 2 gives w -3.
-        var normal = new Vector4(0, 1, 0,
+        var plane = new Vector4(0, 1, 0,
             -transform.position.y - _height * transform.lossyScale.y);
 
         // A new material instance is created on every update so each jar has its own plane value;
         // the previous one is destroyed.
         Destroy(GetComponent<MeshRenderer>().material);
         Material material = new Material(_honeyMaterial);
-        material.SetVector("_Plane", normal);
+        material.SetVector("_Plane", plane);
         GetComponent<MeshRenderer>().material = material;
 
         // Height is in local space, so the cap follows the jar's scale and position.

@@ -155,12 +155,12 @@ public class Recorder: MonoBehaviour
     {
         // The goal position is passed as an offset from the centre, divided by DistanceFromCenter,
         // in the same units as the recorded positions.
-        LOS.Computer lOSComputer = new LOS.Computer(_records.Take(_availableIdx),
+        LOS.Computer losComputer = new LOS.Computer(_records.Take(_availableIdx),
                                                _goalSpawnTime,
                                                (_goalDrop.transform.position - _centerCollider.transform.position).XY() / Variables.DistanceFromCenter,
                                                Variables.PatientHeight);
 
-        var candidates = lOSComputer.ComputeReactionTimeCandidates();
+        var candidates = losComputer.ComputeReactionTimeCandidates();
         // A first candidate under 0.25 s is discarded and no result is saved for this drop.
         if (candidates.Count == 0 || candidates.First() < 0.25f)
         {
@@ -168,8 +168,8 @@ public class Recorder: MonoBehaviour
         }
         else
         {
-            lOSComputer.SetReactionTime(candidates.First());
-            var result = lOSComputer.result;
+            losComputer.SetReactionTime(candidates.First());
+            var result = losComputer.result;
             Variables.AddResult(result);
             Debug.Log(result);
         }

@@ -59,11 +59,11 @@ public class ResetView : MonoBehaviour
             cameraRig.Rotate(0f, -rotationOffset, 0f);
 
             // Offset
-            Vector3 m_posOffset = steamCamera.position - cameraRig.position;
-            float currentHeightFromGound = steamCamera.position.y;
+            Vector3 positionOffset = steamCamera.position - cameraRig.position;
+            float currentHeightFromGround = steamCamera.position.y;
             // The rig is moved so the camera sits above the world origin, while its current height
             // above the ground is kept.
-            cameraRig.position = -m_posOffset + (Vector3.up*currentHeightFromGound);
+            cameraRig.position = -positionOffset + (Vector3.up*currentHeightFromGround);
             Debug.Log("Seat recentered!");
         }
         else

@@ -249,20 +249,20 @@ public class Spawner : MonoBehaviour
         var otherAngle1 = LOSUtilities.AbsoluteAngleDeg(kept - 90);
         var otherAngle2 = LOSUtilities.AbsoluteAngleDeg(kept + 90);
 
-        var lowValue1 = Variables.GetSpawnPercentageAt(otherAngle1) == 0 ? 0 : -45;
-        var lowValue2 = Variables.GetSpawnPercentageAt(otherAngle2) == 0 ? 0 : 45;
+        var minOffset = Variables.GetSpawnPercentageAt(otherAngle1) == 0 ? 0 : -45;
+        var maxOffset = Variables.GetSpawnPercentageAt(otherAngle2) == 0 ? 0 : 45;
         if (_lastDrawnAngle != null)
         {
             // No jitter is applied toward the axis drawn the time before.
-            if (otherAngle1 == previousAngle) { lowValue1 = 0; }
-            else if (otherAngle2 == previousAngle) { lowValue2 = 0; }
+            if (otherAngle1 == previousAngle) { minOffset = 0; }
+            else if (otherAngle2 == previousAngle) { maxOffset = 0; }
 
-            if (lowValue1 != 0 && Variables.GetSpawnPercentageAt(otherAngle1) < Mathf.Epsilon) { lowValue1 = -5; }
-            if (lowValue2 != 0 && Variables.GetSpawnPercentageAt(otherAngle2) < Mathf.Epsilon) { lowValue2 = 5; }
+            if (minOffset != 0 && Variables.GetSpawnPercentageAt(otherAngle1) < Mathf.Epsilon) { minOffset = -5; }
+            if (maxOffset != 0 && Variables.GetSpawnPercentageAt(otherAngle2) < Mathf.Epsilon) { maxOffset = 5; }
         }
 
         // The int overload of Random.Range excludes its maximum, hence the +1.
-        var offset = UnityEngine.Random.Range(lowValue1, lowValue2 + 1);
+        var offset = UnityEngine.Random.Range(minOffset, maxOffset + 1);
 
         return LOSUtilities.AbsoluteAngleDeg(kept + offset);
     }
@@ -312,7 +312,7 @@ public class Spawner : MonoBehaviour
         Vector2[] positions = new Vector2[361];
         for (int angle = 0; angle < 360; ++angle)
         {
-            Vector2 pos = Variables.GetMaxReachableAt2(angle);
+            Vector2 pos = Variables.GetMaxReachablePos(angle);
             positions[angle] = pos * Variables.DistanceFromCenter;
         }
 

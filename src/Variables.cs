@@ -179,7 +179,7 @@ public static class Variables
     /// Like GetMaxReachableAt but as a point. Between axes it follows an ellipse through the two
     /// neighbouring axis reaches instead of a straight blend.
     /// </summary>
-    public static Vector2 GetMaxReachableAt2(int degrees) {
+    public static Vector2 GetMaxReachablePos(int degrees) {
         degrees %= 360;
 
         float rad = degrees * Mathf.Deg2Rad;
@@ -269,7 +269,7 @@ public static class Variables
             Ellipse2D ellipse;
             if (start % 180 == 0)
             {
-                // This is the same ellipse as GetMaxReachableAt2, with each radius also scaled by
+                // This is the same ellipse as GetMaxReachablePos, with each radius also scaled by
                 // that direction's effort.
                 ellipse = new Ellipse2D(new Vector2(0, 0), PatientEffort[start % 360] * PatientCapability[start % 360] / TheoryMaxOfMaxCapability, PatientEffort[end % 360] * PatientCapability[end % 360] / TheoryMaxOfMaxCapability);
             }

@@ -198,7 +198,7 @@ public class LibraryTests : GameTest
         Assert.Equal(0.6f, Variables.GetEffortAt(45), 4);
         Assert.Equal((0.4f + 0.8f) / 2, Variables.GetSpawnPercentageAt(45), 4);
         Variables.PatientCapability[90] = 0;
-        AssertNear(Vector2.zero, Variables.GetMaxReachableAt2(45));
+        AssertNear(Vector2.zero, Variables.GetMaxReachablePos(45));
         Assert.Equal(0, Variables.MaximumPossibleEffortAt(90));
         foreach (int degree in new[] { 0, 90, 180, 270 }) Variables.PatientEffort[degree] = 0;
         Assert.False(Variables.GetUsability());
