@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 1: load the last LOS assessment from the platform software's data, from the folder the game starts in.</summary>
+/// <summary>Load the last LOS assessment from the platform software's data, from the folder the game starts in.</summary>
 public class ImporterTests : GameTest, IDisposable
 {
     readonly string _gameFolder = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 17: the library of geometry, search, collection, averaging, encryption and data types.</summary>
+/// <summary>The library of geometry, search, collection, averaging, encryption and data types.</summary>
 public class LibraryTests : GameTest
 {
     [Fact]

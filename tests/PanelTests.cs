@@ -6,7 +6,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 2 to 5 and 18: the practitioner's panel, the display and the level's initialisation.</summary>
+/// <summary>The practitioner's panel, the display and the level's initialisation.</summary>
 public class PanelTests : GameTest
 {
     static GUIBehaviour Gui => Find<GUIBehaviour>();

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 9: the LOS results of taken drops, the free-mode results and the recorded path.</summary>
+/// <summary>The LOS results of taken drops, the free-mode results and the recorded path.</summary>
 public class ResultTests : GameTest
 {
     static string Text(string field) => Field<Text>(Find<GUIBehaviour>(), field).text;

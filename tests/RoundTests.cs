@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 7 and 8: get the platform ready, move the bee and play rounds.</summary>
+/// <summary>Get the platform ready, move the bee and play rounds.</summary>
 public class RoundTests : GameTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using SolviraDevelopment.PlatformPackage.MotionVR;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10 to 12: recentering, what needs the motion platform, and the scene's effects.</summary>
+/// <summary>Recentering, what needs the motion platform, and the scene's effects.</summary>
 public class SceneEffectsTests : GameTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 6: start and pause the session.</summary>
+/// <summary>Start and pause the session.</summary>
 public class SessionTests : GameTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 14 to 16: the prefab dispenser, the file browser samples and the followers, placed by the test.</summary>
+/// <summary>The prefab dispenser, the file browser samples and the followers, placed by the test.</summary>
 public class ToolTests : GameTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 13: the UI widgets, placed as a scene would place them.</summary>
+/// <summary>The UI widgets, placed as a scene would place them.</summary>
 public class WidgetTests : GameTest
 {
     /// <summary>A UI object, inactive until the test has set its fields, as a loaded scene is.</summary>
