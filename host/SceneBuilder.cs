@@ -139,7 +139,7 @@ public static class SceneBuilder
         var honeyManager = Add<HoneyManager>("Honey Manager", null);
         Set(honeyManager, ("_jars", extraJars), ("_mainJarHoney", honeyJar.GetComponent<Honey>()));
 
-        var recorder = Node("Recorder", null).AddComponent<Recorder>();
+        var recorder = Add<Recorder>("Recorder", null);
         Set(recorder, ("_centerCollider", center.GetComponent<SphereCollider>()));
 
         var player = Node("Player", null, typeof(SphereCollider)).AddComponent<Player>();
@@ -284,8 +284,8 @@ public static class SceneBuilder
 
         // Play area references and events
         Set(player, ("_followPoint", Node("Follow Point", player.transform)), ("_honey", honeyJar.GetComponent<Honey>()), ("_hive", hive), ("_spawner", spawner));
-        var maxReachableLines = Node("Max Reachable Lines", spawner.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
-        var workLines = Node("Work Lines", spawner.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
+        var maxReachableLines = Add<LineRenderer>("Max Reachable Lines", spawner.transform);
+        var workLines = Add<LineRenderer>("Work Lines", spawner.transform);
         Set(spawner, ("OnSpawn", spawned), ("_dropPrefab", drop), ("_maxReachableLines", maxReachableLines), ("_workLines", workLines),
             ("_recorder", recorder), ("_maxReachableLinesUI", maxReachableLinesUI), ("_workLinesUI", workLinesUI));
         var platformReady = new UnityEvent();

@@ -4,7 +4,6 @@
 // so that they can be read back.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -144,7 +143,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { }
         public void SetTrigger(string name)
         {
-            Triggers = Triggers.Append(name).ToList();
+            Triggers.Add(name);
             if (_states.TryGetValue(name, out var state))
                 EngineHost.After(state.delay, this, () => { foreach (var b in state.behaviours) b.OnStateEnter(this, new AnimatorStateInfo(), 0); });
         }

@@ -76,7 +76,7 @@ namespace UnityEngine
 
     static class Cloner
     {
-        internal static T Instantiate<T>(T original, Vector3? position, Quaternion? rotation, Transform parent) where T : Object
+        internal static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             var source = original is Component c ? c.gameObject : (GameObject)(object)original;
             var map = new Dictionary<object, object>();
@@ -88,8 +88,8 @@ namespace UnityEngine
                 if (pair.Key is Behaviour b) ((Behaviour)pair.Value)._enabled = b._enabled;
             }
             if (parent != null) root.transform.SetParent(parent, false);
-            if (position.HasValue) root.transform.position = position.Value;
-            if (rotation.HasValue) root.transform.rotation = rotation.Value;
+            root.transform.position = position;
+            root.transform.rotation = rotation;
             if (root.activeInHierarchy) EngineHost.RefreshActivation(root);
             return original is Component ? (T)map[original] : (T)(object)root;
         }
